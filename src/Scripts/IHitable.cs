@@ -1,0 +1,4 @@
+public interface IHitable
+{
+    void Hit(int damage);
+}
