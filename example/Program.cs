@@ -24,7 +24,6 @@ public static class Program
         while (Do(Console.ReadLine() ?? "quit"));
     }
 
-    // A fresh world, signed in on the lobby screen.
     public static void Start()
     {
         Engine.Reset();
@@ -44,34 +43,39 @@ public static class Program
     {
         string[] words = line.Split(' ', 3);
         float seconds = 0.1f;
-        switch (words[0])
+        try
         {
-            case "type":
-                ((TMP_InputField)typeof(LobbyManager).GetField(words[1], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(FindObjectOfType<LobbyManager>())).text = words.Length > 2 ? words[2] : "";
-                break;
-            case "kick":
-                Button kick = FindObjectsOfType<LobbyMemberView>()[int.Parse(words[1])].KickPlayer;
-                if (kick.interactable) kick.onClick.Invoke();
-                break;
-            case "axis":
-                Input.axes[words[1]] = float.Parse(words[2]);
-                break;
-            case "press":
-                Input.buttonsDown.Add(words[1]);
-                break;
-            case "wait":
-                seconds = float.Parse(words[1]);
-                break;
-            case "quit":
-                Application.Quit();
-                return false;
-            default:
-                object[] arguments = words[1..];
-                MethodInfo method = null;
-                var target = Array.Find(FindObjectsOfType<MonoBehaviour>(), behaviour => (method = behaviour.GetType().GetMethod(words[0], Type.GetTypeArray(arguments))) != null);
-                if (target == null) Console.WriteLine("Can't use: " + line);
-                method?.Invoke(target, arguments);
-                break;
+            switch (words[0])
+            {
+                case "type":
+                    ((TMP_InputField)typeof(LobbyManager).GetField(words[1], BindingFlags.Instance | BindingFlags.NonPublic).GetValue(FindObjectOfType<LobbyManager>())).text = words.Length > 2 ? words[2] : "";
+                    break;
+                case "kick":
+                    Button kick = FindObjectsOfType<LobbyMemberView>()[int.Parse(words[1])].KickPlayer;
+                    if (kick.interactable) kick.onClick.Invoke();
+                    break;
+                case "axis":
+                    Input.axes[words[1]] = float.Parse(words[2]);
+                    break;
+                case "press":
+                    Input.buttonsDown.Add(words[1]);
+                    break;
+                case "wait":
+                    seconds = float.Parse(words[1]);
+                    break;
+                case "quit":
+                    Application.Quit();
+                    return false;
+                default:
+                    object[] arguments = words[1..];
+                    var target = Array.Find(FindObjectsOfType<MonoBehaviour>(), behaviour => behaviour.GetType().GetMethod(words[0], Type.GetTypeArray(arguments)) != null);
+                    target.GetType().GetMethod(words[0], Type.GetTypeArray(arguments)).Invoke(target, arguments);
+                    break;
+            }
+        }
+        catch (Exception e)
+        {
+            Debug.Log(e is TargetInvocationException ? e.InnerException : "Can't use: " + line);
         }
         for (float time = 0; time < seconds; time += Time.deltaTime) Engine.Frame();
         return true;
@@ -94,9 +98,7 @@ public static class Program
 
     static void Bootstrap()
     {
-        var bootstrap = new GameObject();
-        bootstrap.AddComponent<NetworkManager>();
-        bootstrap.AddComponent<UnityTransport>();
+        new GameObject().AddComponent<NetworkManager>().gameObject.AddComponent<UnityTransport>();
         new GameObject().AddComponent<AuthenticationManager>();
     }
 
@@ -116,7 +118,7 @@ public static class Program
             "NameChanger", nameChanger,
             "playerNameField", nameChanger.AddComponent<TMP_InputField>(),
             "lobbyIdInputField", menu.AddComponent<TMP_InputField>(),
-            "lobbyMembersView", Add<LobbyMembersView>(new GameObject(), "LobbyMember", lobbyMember));
+            "lobbyMembersView", Add<LobbyMembersView>(menu, "LobbyMember", lobbyMember));
     }
 
     static void Map(params Transform[] spawnPositions)

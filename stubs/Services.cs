@@ -55,7 +55,7 @@ namespace Unity.Services.Relay
 
         public async Task<string> GetJoinCodeAsync(Guid allocationId)
         {
-            string joinCode = allocationId.ToString("N").Substring(0, 6);
+            string joinCode = allocationId.ToString()[..6];
             joinCodes.Add(joinCode);
             return joinCode;
         }

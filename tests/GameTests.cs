@@ -54,8 +54,7 @@ public class GameTests
         Assert.True(Rows[1].KickPlayer.interactable);
         Do("kick 1");
         Assert.Single(Rows);
-        Do("type lobbyIdInputField unknown");
-        Do("JoinLobbyPressed");
+        Do("JoinLobby unknown");
         Assert.Same(own, Lobby);
         Do("type lobbyIdInputField " + other.Id);
         Do("JoinLobbyPressed");
