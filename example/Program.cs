@@ -19,7 +19,7 @@ public static class Program
             foreach (var text in FindObjectsOfType<TextMeshProUGUI>()) Console.WriteLine("text " + text.text);
             foreach (var field in FindObjectsOfType<TMP_InputField>()) Console.WriteLine("field " + field.text);
             foreach (var sprite in FindObjectsOfType<SpriteRenderer>().Where(sprite => sprite.enabled)) Console.WriteLine("sprite at " + sprite.transform.position);
-            if (GUIUtility.systemCopyBuffer != null) Console.WriteLine("clipboard " + GUIUtility.systemCopyBuffer);
+            Console.WriteLine("clipboard " + GUIUtility.systemCopyBuffer);
         }
         while (Do(Console.ReadLine() ?? "quit"));
     }

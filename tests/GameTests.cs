@@ -41,7 +41,6 @@ public class GameTests
         Assert.Equal("Tanker", Name);
         Do("CopyLobbyID");
         Assert.Equal(Lobby.Id, GUIUtility.systemCopyBuffer);
-        Do("wait 40");
         Do("SelectMap Map2");
         Assert.Contains("Map2", Texts);
     }
@@ -49,11 +48,8 @@ public class GameTests
     [Fact]
     public async Task JoinAndKick()
     {
+        Do("wait 10");
         Lobby own = Lobby, other = ActAsX("Map", "Map1");
-        await LobbyService.Instance.JoinLobbyByIdAsync(own.Id, new JoinLobbyByIdOptions { Player = new Player { Id = "Y", Data = new() } });
-        Assert.True(Rows[1].KickPlayer.interactable);
-        Do("kick 1");
-        Assert.Single(Rows);
         Do("JoinLobby unknown");
         Assert.Same(own, Lobby);
         Do("type lobbyIdInputField " + other.Id);
@@ -64,8 +60,12 @@ public class GameTests
         Assert.Contains("Map2", Texts);
         ActAsX("JoinCode", await RelayService.Instance.GetJoinCodeAsync((await RelayService.Instance.CreateAllocationAsync(4)).AllocationId), other.Id);
         Assert.True(NetworkManager.Singleton.IsConnectedClient && !NetworkManager.Singleton.IsHost);
+        Do("wait 21");
         await LobbyService.Instance.RemovePlayerAsync(other.Id, AuthenticationService.Instance.PlayerId);
-        Assert.Same(own, Lobby);
+        await LobbyService.Instance.JoinLobbyByIdAsync(own.Id, new JoinLobbyByIdOptions { Player = new Player { Id = "Y", Data = new() } });
+        Assert.True(Rows[1].KickPlayer.interactable);
+        Do("kick 1");
+        Assert.Single(Rows);
     }
 
     [Fact]
@@ -85,7 +85,7 @@ public class GameTests
         Do("press Fire1");
         Bullet bullet = FindObjectsOfType<Bullet>().Single(bullet => bullet.IsAlive.Value);
         Assert.True(bullet.GetComponent<SpriteRenderer>().enabled && bullet.transform.position.x > tanks[0].position.x + 1);
-        Engine.Call(bullet, "OnCollisionEnter2D", new Collision2D { transform = FindObjectOfType<Map>().transform, contacts = new[] { new ContactPoint2D { normal = new Vector3(-1, 0) } } });
+        Engine.Call(bullet, "OnCollisionEnter2D", new Collision2D { transform = FindObjectOfType<Map>().transform, contacts = Enumerable.Repeat(new ContactPoint2D { normal = new Vector3(-1, 0) }, 2).ToArray() });
         Assert.Equal(new Vector3(-1, 0), bullet.GetComponent<Rigidbody2D>().velocity);
         Do("wait 5");
         Assert.False(bullet.GetComponent<SpriteRenderer>().enabled);
@@ -104,6 +104,7 @@ public class GameTests
         Assert.Same(lobby, Lobby);
         Assert.Equal(new[] { Name, "Map1", Name, "Host" }, Texts);
         Assert.Single(FindObjectsOfType<JoinedLobbies>());
+        Do("wait 40");
         Assert.False(Do("quit"));
         Assert.Empty(lobby.Players);
     }

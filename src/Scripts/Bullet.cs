@@ -77,6 +77,7 @@ public class Bullet : NetworkBehaviour
         {
             moveDir = Vector3.Reflect(moveDir, -contact.normal);
             GetComponent<Rigidbody2D>().velocity = moveDir * speed;
+            break;
         }
     }
 

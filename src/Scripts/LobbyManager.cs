@@ -91,7 +91,7 @@ public class LobbyManager : MonoBehaviour
             SubscribeToLobbyEvents();
             UpdateLobbyVisuals();
             joinedLobbies.Add(lobby);
-            StartCoroutine(HeartbeatLobby());
+            JoinedLobbies.instance.StartCoroutine(HeartbeatLobby());
         }
         catch (LobbyServiceException e)
         {
@@ -247,8 +247,8 @@ public class LobbyManager : MonoBehaviour
     private IEnumerator HeartbeatLobby()
     {
         yield return new WaitForSeconds(15);
-        LobbyService.Instance.SendHeartbeatPingAsync(lobby.Id);
-        StartCoroutine(HeartbeatLobby());
+        LobbyService.Instance.SendHeartbeatPingAsync(joinedLobbies[0].Id);
+        JoinedLobbies.instance.StartCoroutine(HeartbeatLobby());
     }
 
     public void ChangeName()
