@@ -59,21 +59,21 @@ public class Bullet : NetworkBehaviour
         GetComponent<Rigidbody2D>().velocity = moveDir * speed;
     }
 
-    private void OnCollisionEnter2D(Collision2D collider2D)
+    private void OnCollisionEnter2D(Collision2D collision)
     {
         if (!IsOwner) return;
 
-        if (collider2D.transform.TryGetComponent<IHitable>(out IHitable hitable))
+        if (collision.transform.TryGetComponent<IHitable>(out IHitable hitable))
         {
             hitable.Hit(1);
             return;
         }
 
-        Debug.Log(collider2D.contacts.Length);
+        Debug.Log(collision.contacts.Length);
 
         
 
-        foreach(ContactPoint2D contact in collider2D.contacts)
+        foreach(ContactPoint2D contact in collision.contacts)
         {
             moveDir = Vector3.Reflect(moveDir, -contact.normal);
             GetComponent<Rigidbody2D>().velocity = moveDir * speed;

@@ -8,10 +8,10 @@ public class PlayerScoreUI : MonoBehaviour
     [SerializeField] private TextMeshProUGUI PlayerKills;
     [SerializeField] private TextMeshProUGUI PlayerDeaths;
 
-    public void UpdateVisuals(PlayerScore playerScoreUI)
+    public void UpdateVisuals(PlayerScore playerScore)
     {
-        PlayerName.text = playerScoreUI.playerName.ToString();
-        PlayerKills.text = playerScoreUI.playerKills.ToString();
-        PlayerDeaths.text = playerScoreUI.playerDeaths.ToString();
+        PlayerName.text = playerScore.playerName.ToString();
+        PlayerKills.text = playerScore.playerKills.ToString();
+        PlayerDeaths.text = playerScore.playerDeaths.ToString();
     }
 }
