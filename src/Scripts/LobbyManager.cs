@@ -34,11 +34,11 @@ public class LobbyManager : MonoBehaviour
     [SerializeField] private LobbyMembersView lobbyMembersView;
     [SerializeField] private TMP_InputField lobbyIdInputField;
 
-    private void KickPlayer(string obj)
+    private void KickPlayer(string playerId)
     {
         if (lobby.HostId == AuthenticationService.Instance.PlayerId)
         {
-            LobbyService.Instance.RemovePlayerAsync(lobby.Id, obj);
+            LobbyService.Instance.RemovePlayerAsync(lobby.Id, playerId);
         }
     }
 

@@ -14,11 +14,11 @@ public class PlayerSpawner : NetworkBehaviour
         NetworkManager.Singleton.OnClientConnectedCallback += ClientConnected;
     }
 
-    private void ClientConnected(ulong obj)
+    private void ClientConnected(ulong clientId)
     {
         if (!IsHost) return;
 
-        SpawnPlayerForId(obj);
+        SpawnPlayerForId(clientId);
     }
 
 
